@@ -1,0 +1,152 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using DG.Tweening;
+
+public class UIAnim : View
+{
+    Vector3 clickScale;
+    List<GameObject> goList;
+    private int index;
+    private int _index;
+
+    void Awake()
+    {
+        m_kMsgList = new List<string>
+        {
+            MessageName.Disappear,
+            MessageName.Appear,
+        };
+        RegisterMessages(this, m_kMsgList);
+
+        _index = 3;
+        index = 0;
+        if(transform.name == "record(Clone)")
+        {
+            goList = new List<GameObject>();
+            for (int i = 0; i < 4; i++)
+            {
+               GameObject obj= transform.GetChild(i).gameObject;
+                goList.Add(obj);
+            }
+            StartCoroutine(Appear(goList));
+        }
+    }
+	
+	void Start ()
+    {
+        clickScale = Vector3.one * 1.5f; 
+    }
+
+    IEnumerator Appear(List<GameObject> goList)
+    {
+        if(transform.name=="record(Clone)")
+        {
+            while (index < 4)
+            {
+                var tween = goList[index].transform.DOLocalMove(new Vector3(0, goList[index].transform.localPosition.y, 0), 0.2f);
+                index++;
+                yield return 0;
+            }
+        }
+    }
+
+    IEnumerator Disappear(List<GameObject> goList)
+    {
+        if(transform.name == "record(Clone)")
+        {
+            while (_index > -1)
+            {
+               var tween = goList[_index].transform.DOLocalMove(new Vector3(1000, goList[_index].transform.localPosition.y, 0), 0.8f);
+
+                for (int i = 0; i < goList[_index].transform.childCount; i++)
+                {
+                    if(i == 0)
+                    {
+                        for (int j = 0; j < goList[_index].transform.GetChild(0).childCount; j++)
+                        {
+                           goList[_index].transform.GetChild(0).GetChild(j).GetComponent<Image>().DOFade(0,0.4f);
+                        }
+                    }
+                    else
+                    {
+                        goList[_index].transform.GetChild(i).GetComponent<Text>().DOFade(0, 0.4f);
+                    }
+                }
+                _index--;
+                yield return new WaitForSeconds(0.1f);
+            }
+            if(_index < 0)
+            {
+                if(this.gameObject != null)
+                {
+                    DestroyImmediate(this.gameObject);
+                }
+            }
+        }
+    }
+
+    public void BtnClickDown(GameObject go)
+    {
+        Button btn = go.GetComponent<Button>();
+        if(btn.enabled)
+        {
+            RectTransform btnSize = btn.GetComponent<RectTransform>();
+            btnSize.DOScale(clickScale, 0.2f);
+        }
+    }
+    public void BtnClickUpAndExit(GameObject go)
+    {
+        Button btn = go.GetComponent<Button>();
+        if(btn.enabled)
+        {
+            RectTransform btnSize = btn.GetComponent<RectTransform>();
+            btnSize.DOScale(Vector3.one, 0.2f);
+        }
+    }
+
+    public void CueClickAnim(GameObject go)
+    {
+        Text t = go.GetComponent<Text>();
+        Color col= t.color;
+
+        if(t.color.a != 1)
+        {
+            return;
+        }
+
+        t.DOFade(0, 2.0f).onComplete=delegate()
+        {
+            t.color = col;
+            go.SetActive(false);
+        };
+    }
+
+    public void GuideClickAnim(GameObject go)
+    {
+        go.transform.DOScale(1.1f, 0.1f).onComplete = delegate()
+        {
+            go.transform.DOScale(1, 0.1f);
+        };
+    }
+
+    public override void OnMessage(IMessage kMsg)
+    {
+        switch (kMsg.Name)
+        {
+            case MessageName.Disappear:
+                StartCoroutine(Disappear(goList));
+                break;
+            case MessageName.Appear:
+                StartCoroutine(Appear(goList));
+                break;
+        }
+    }
+
+    void OnDestroy()
+    {
+        RemoveMessages(this, m_kMsgList);
+    }
+
+}
