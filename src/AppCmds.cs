@@ -14,7 +14,8 @@ public class AppCmds : ICommand
         m_kMsgList = new List<string>() {
             "HotUpdate",
             "StartUp",
-            "EnterModelScene"
+            "EnterModelScene",
+            "LeaveModelScene"
         };
 
         AppFacade.Instance.Controller.RegisterCommands(this, m_kMsgList.ToArray());
@@ -55,6 +56,7 @@ public class AppCmds : ICommand
                 break;
             case "HotUpdate":
                 {
+                    OnHotUpdate();
                 }
                 break;
             default:
@@ -93,6 +95,24 @@ public class AppCmds : ICommand
 
             // AppView registers its UI messages in its own Awake.
             AppView kView = gameMgr.AddComponent<AppView>();
+        }
+    }
+
+    /// <summary>
+    /// Starts the patching on AppGameMgr; does nothing without it.
+    /// </summary>
+    protected void OnHotUpdate()
+    {
+        GameObject gameMgr = AppFacade.Instance.AppGameMgr;
+        if (null == gameMgr)
+        {
+            return;
+        }
+
+        Patching patching = gameMgr.GetComponent<Patching>();
+        if (null != patching)
+        {
+            patching.StartPatching(null);
         }
     }
 

@@ -57,7 +57,7 @@ public class AssetBundleManager : Manager {
 		yield return null;
 	}
 
-	public IEnumerator LoadAsync(string strResName, OnAsyncCallback kCallback) {
+	public IEnumerator LoadAsync(string strResName, OnAsyncCallback kCallback = null) {
 		string strFullPath = GetAssetbundleFullName (strResName);
 		yield return null;
 

@@ -75,7 +75,7 @@ public class Patching : MonoBehaviour
             IEnumerator iter = DownloadPatchFiles();
             while (iter.MoveNext())
             {
-                yield return null;
+                yield return iter.Current;
             }
             
             UpdateVersionFile();
@@ -223,9 +223,12 @@ public class Patching : MonoBehaviour
         get { return "version.manifest"; }
     }
 
+    /// <summary>
+    /// The address configured on GameMain, which sits on the same object.
+    /// </summary>
     protected string ResURL
     {
-        get { return string.Empty; }
+        get { return GetComponent<GameMain>().ResURL; }
     }
 
     protected string PatchName

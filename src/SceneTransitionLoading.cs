@@ -37,7 +37,7 @@ public class SceneTransitionLoading : SceneTransition
 
         while (m_kAsync.progress < 0.9f)
         {
-            mToProgress = (int)m_kAsync.progress;
+            mToProgress = (int)(m_kAsync.progress * 100);
             while (mDisplayProgress < mToProgress)
             {
                 ++mDisplayProgress;

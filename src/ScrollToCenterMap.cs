@@ -34,11 +34,23 @@ public class ScrollToCenterMap : MonoBehaviour, IEndDragHandler, IDragHandler, I
             return item;
         }
     }
+    /// <summary>
+    /// Takes the ScrollRect's content and, per child, the content position that centres it: the
+    /// first child at 0, each next one its and the previous child's half widths further left.
+    /// </summary>
     void Awake()
     {
-
-
-
+        _scrollView = GetComponent<ScrollRect>();
+        _content = _scrollView.content;
+        float pos = 0;
+        for (int i = 0; i < _content.childCount; i++)
+        {
+            if (i > 0)
+            {
+                pos -= (GetChildItemWidth(i - 1) + GetChildItemWidth(i)) / 2;
+            }
+            _childrenPos.Add(pos);
+        }
     }
 
     private float GetChildItemWidth(int index)

@@ -2,6 +2,13 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
+/// Common base of the tables DataManager reads.
+/// </summary>
+public class Table
+{
+}
+
+/// <summary>
 /// Rows are keyed by column 0, and each row maps header name to cell text. A comma always splits a
 /// cell, because quoting is not handled.
 /// </summary>

@@ -22,6 +22,11 @@ public class UpdateVersion : MonoBehaviour
     private float timer = 5;
     private string s = string.Empty;
     /// <summary>
+    /// The store page that holds the released version.
+    /// </summary>
+    [SerializeField]
+    private string m_strStoreURL = "https://www.taptap.com/app/78333";
+    /// <summary>
     /// 启动线程
     /// </summary>
     private void StartThread()
@@ -97,7 +102,7 @@ public class UpdateVersion : MonoBehaviour
             var web = new WebClient();
             web.Credentials = CredentialCache.DefaultCredentials;
 
-            var receiveBytes = web.DownloadData("https://www.taptap.com/app/78333");
+            var receiveBytes = web.DownloadData(m_strStoreURL);
             string resstr = System.Text.Encoding.UTF8.GetString(receiveBytes);
             //匹配softwareVersion\W*class="info-item-content\W*([\d\.]+)"
             string pattern = "softwareVersion\\W*class=\"info-item-content\\W*([\\d\\.]+)"; //定于抽取content部分/内容

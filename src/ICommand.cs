@@ -1,0 +1,7 @@
+/// <summary>
+/// Receives the messages it is registered for with the controller.
+/// </summary>
+public interface ICommand
+{
+    void OnMessage(IMessage kMsg);
+}

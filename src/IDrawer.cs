@@ -1,0 +1,7 @@
+/// <summary>
+/// Something Screen2DDrawer draws after its camera renders.
+/// </summary>
+public interface IDrawer
+{
+    void OnDraw();
+}

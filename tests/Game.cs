@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// Starts the program once for all tests, as the example host does, and gives each test a clean
+/// data folder when it needs one.
+/// </summary>
+static class Game
+{
+    static GameObject s_Root;
+    public static readonly List<string> Logs = new List<string>();
+
+    public static GameObject Root
+    {
+        get
+        {
+            if (!s_Root)
+            {
+                Application.logMessageReceived += (text, stack, type) => { lock (Logs) { Logs.Add(type + ": " + text); } };
+                Application.dataPath = Host.FindAssets();
+                s_Root = Host.Boot(string.Empty);
+                Player.Frame();
+            }
+            return s_Root;
+        }
+    }
+
+    /// <summary>A new empty folder under the temp folder, all lower case (bundle paths are).</summary>
+    public static string NewFolder()
+    {
+        string strPath = Path.Combine(Path.GetTempPath(), "programtests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(strPath);
+        return strPath;
+    }
+
+    public static void Write(string strFile, string strText)
+    {
+        Directory.CreateDirectory(Path.GetDirectoryName(strFile));
+        File.WriteAllText(strFile, strText);
+    }
+
+    public static bool Logged(string strText)
+    {
+        lock (Logs) { return Logs.Exists(l => l.Contains(strText)); }
+    }
+}
