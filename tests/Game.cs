@@ -35,6 +35,15 @@ static class Game
         return strPath;
     }
 
+    /// <summary>Points the program at a new empty data folder (bundles under its StreamingAssets).</summary>
+    public static string UseData()
+    {
+        GameObject root = Root;
+        Application.dataPath = NewFolder();
+        Application.streamingAssetsPath = null;
+        return Application.dataPath;
+    }
+
     public static void Write(string strFile, string strText)
     {
         Directory.CreateDirectory(Path.GetDirectoryName(strFile));
