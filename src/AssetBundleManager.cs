@@ -34,7 +34,7 @@ public class AssetBundleManager : Manager {
 			yield return kRequest;
 			if (null != kRequest.assetBundle) {
 				kABObj = kRequest.assetBundle;
-				m_kWeakRefList.Add (strFullPath, new System.WeakReference (kABObj));
+				m_kWeakRefList [strFullPath] = new System.WeakReference (kABObj);
 				// The bundle is registered before its dependencies load, so a dependency that
 				// leads back to this name hits the cache instead of recursing.
 				IEnumerator iter = LoadDependenciesASync (strResName);
@@ -81,7 +81,7 @@ public class AssetBundleManager : Manager {
 			yield return kRequest;
 			if (null != kRequest.assetBundle) {
 				kABObj = kRequest.assetBundle;
-				m_kWeakRefList.Add (strFullPath, new System.WeakReference (kABObj));
+				m_kWeakRefList [strFullPath] = new System.WeakReference (kABObj);
 				IEnumerator iter = LoadDependenciesASync (strResName);
 				while (iter.MoveNext()) {
 					yield return iter.Current;
@@ -113,7 +113,7 @@ public class AssetBundleManager : Manager {
 			}
 			kABObj = AssetBundle.LoadFromFile (strFullPath);
 			if (null != kABObj ) {
-				m_kWeakRefList.Add (strFullPath, new System.WeakReference (kABObj));
+				m_kWeakRefList [strFullPath] = new System.WeakReference (kABObj);
 				LoadDependenciesSync ( strResName);
 			}
 		}

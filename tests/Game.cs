@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using UnityEngine;
 
 /// <summary>
@@ -40,7 +41,7 @@ static class Game
     {
         GameObject root = Root;
         Application.dataPath = NewFolder();
-        Application.streamingAssetsPath = null;
+        Application.streamingAssetsPath = Application.dataPath + "/streamingassets";
         return Application.dataPath;
     }
 
@@ -48,6 +49,31 @@ static class Game
     {
         Directory.CreateDirectory(Path.GetDirectoryName(strFile));
         File.WriteAllText(strFile, strText);
+    }
+
+    /// <summary>A bundle: a zip of (entry name, text) pairs.</summary>
+    public static void Zip(string strFile, params string[] entries)
+    {
+        Directory.CreateDirectory(Path.GetDirectoryName(strFile));
+        using (ZipArchive zip = new ZipArchive(File.Create(strFile), ZipArchiveMode.Create))
+        {
+            for (int i = 0; i < entries.Length; i += 2)
+            {
+                using (StreamWriter w = new StreamWriter(zip.CreateEntry(entries[i]).Open()))
+                {
+                    w.Write(entries[i + 1]);
+                }
+            }
+        }
+    }
+
+    /// <summary>Runs frames until the condition holds, at most 100.</summary>
+    public static void FramesUntil(Func<bool> cond)
+    {
+        for (int i = 0; i < 100 && !cond(); i++)
+        {
+            Player.Frame();
+        }
     }
 
     public static bool Logged(string strText)

@@ -215,6 +215,7 @@ namespace UnityEngine
 
     public class AssetBundle : Object
     {
+        private static readonly List<AssetBundle> s_Loaded = new List<AssetBundle>();
         private readonly List<KeyValuePair<string, byte[]>> m_Entries = new List<KeyValuePair<string, byte[]>>();
         private readonly Dictionary<string, Object> m_Loaded = new Dictionary<string, Object>();
 
@@ -243,10 +244,13 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Loaded bundles stay alive, as the engine keeps them, whoever references them.</summary>
         public static AssetBundle LoadFromFile(string path)
         {
             if (!File.Exists(path)) { return null; }
-            return FromBytes(File.ReadAllBytes(path), Path.GetFileName(path));
+            AssetBundle bundle = FromBytes(File.ReadAllBytes(path), Path.GetFileName(path));
+            if (null != bundle) { s_Loaded.Add(bundle); }
+            return bundle;
         }
 
         public static AssetBundleCreateRequest LoadFromFileAsync(string path)
