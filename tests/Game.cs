@@ -51,6 +51,16 @@ static class Game
         File.WriteAllText(strFile, strText);
     }
 
+    /// <summary>Starts a LuaManager over the tests' Data folder, as StartUp adds it.</summary>
+    public static LuaManager StartLua()
+    {
+        GameObject root = Root;
+        Application.dataPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data");
+        AppFacade.Instance.RemoveManager<LuaManager>();
+        Player.Frame();
+        return AppFacade.Instance.AddManager<LuaManager>();
+    }
+
     /// <summary>A bundle: a zip of (entry name, text) pairs.</summary>
     public static void Zip(string strFile, params string[] entries)
     {
@@ -67,10 +77,11 @@ static class Game
         }
     }
 
-    /// <summary>Runs frames until the condition holds, at most 100.</summary>
+    /// <summary>Runs frames until the condition holds, for ten seconds at most.</summary>
     public static void FramesUntil(Func<bool> cond)
     {
-        for (int i = 0; i < 100 && !cond(); i++)
+        System.Diagnostics.Stopwatch sw = System.Diagnostics.Stopwatch.StartNew();
+        while (!cond() && sw.Elapsed.TotalSeconds < 10)
         {
             Player.Frame();
         }

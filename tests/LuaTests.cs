@@ -1,25 +1,13 @@
-using System;
-using System.IO;
 using LuaInterface;
 using UnityEngine;
 using Xunit;
 
 public class LuaTests
 {
-    /// <summary>Starts a LuaManager over the test's data folder, as StartUp adds it.</summary>
-    static LuaManager StartLua()
-    {
-        GameObject root = Game.Root;
-        Application.dataPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data");
-        AppFacade.Instance.RemoveManager<LuaManager>();
-        Player.Frame();
-        return AppFacade.Instance.AddManager<LuaManager>();
-    }
-
     [Fact]
     public void MainUsesBothWrappedClasses()
     {
-        LuaManager lua = StartLua();
+        LuaManager lua = Game.StartLua();
         Assert.Contains(GL.FrameLines, l => l.from == new Vector3(1, 2, 3) && l.to == Vector3.up);
 
         object[] result = ((LuaTable)lua.GetFunction("Result").Call()[0]).ToArray();
@@ -31,7 +19,7 @@ public class LuaTests
     [Fact]
     public void WrongArgumentsRaiseLuaException()
     {
-        LuaManager lua = StartLua();
+        LuaManager lua = Game.StartLua();
         Assert.Throws<LuaException>(() => lua.GetFunction("BadNew").Call());
         Assert.Throws<LuaException>(() => lua.GetFunction("BadDraw").Call());
     }
@@ -39,7 +27,7 @@ public class LuaTests
     [Fact]
     public void CreateWindowCallsTheLuaCallbackWithTheWindow()
     {
-        LuaManager lua = StartLua();
+        LuaManager lua = Game.StartLua();
         CreateWndData kData = new CreateWndData();
         kData.PrefabName = "Lua/Wnd";
         kData.WndName = "LuaWnd";

@@ -28,3 +28,23 @@ end
 function Window()
     return window
 end
+
+prepared, finished, tables = 0, 0, ""
+
+function OnPrepare()
+    prepared = prepared + 1
+end
+
+function OnFinish()
+    finished = finished + 1
+end
+
+function OnLoadTables(transition)
+    return {"cfg"}, function(name, text)
+        tables = tables .. name .. "=" .. text .. ";"
+    end
+end
+
+function Counts()
+    return prepared, finished, tables
+end
