@@ -115,7 +115,7 @@ public class PatchList
 
         StreamWriter writer = new StreamWriter(new FileStream(m_strFileName, FileMode.Create), Encoding.BigEndianUnicode);
         writer.AutoFlush = true;
-        writer.Write(kJsonData.ToString());
+        writer.Write(kJsonData.ToJson());
         writer.Close();
     }
 

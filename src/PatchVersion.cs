@@ -54,7 +54,7 @@ public class PatchVersion
     public string SaveStream()
     {
         JsonData kData = ConverToJsonData();
-        return kData.ToString();
+        return kData.ToJson();
     }
 
     public int Compare(PatchVersion other)
