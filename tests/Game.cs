@@ -77,14 +77,16 @@ static class Game
         }
     }
 
-    /// <summary>Runs frames until the condition holds, for ten seconds at most.</summary>
-    public static void FramesUntil(Func<bool> cond)
+    /// <summary>Runs frames until the condition holds, for some seconds at most; tells whether it holds.</summary>
+    public static bool FramesUntil(Func<bool> cond, double seconds = 10)
     {
         System.Diagnostics.Stopwatch sw = System.Diagnostics.Stopwatch.StartNew();
-        while (!cond() && sw.Elapsed.TotalSeconds < 10)
+        while (!cond() && sw.Elapsed.TotalSeconds < seconds)
         {
             Player.Frame();
+            System.Threading.Thread.Sleep(1);
         }
+        return cond();
     }
 
     public static bool Logged(string strText)

@@ -47,13 +47,6 @@ public class HotUpdateTests
         return http;
     }
 
-    internal static bool RunUntil(Func<bool> done, double seconds = 5)
-    {
-        Stopwatch sw = Stopwatch.StartNew();
-        while (!done() && sw.Elapsed.TotalSeconds < seconds) { Player.Frame(); Thread.Sleep(10); }
-        return done();
-    }
-
     static byte[] Zip(string entry, string text)
     {
         MemoryStream ms = new MemoryStream();
@@ -94,13 +87,13 @@ public class HotUpdateTests
         {
             Launch(url);
             AppFacade.Instance.SendCommand("HotUpdate");
-            Assert.True(RunUntil(() => File.ReadAllText(dir + "/version.manifest", Encoding.BigEndianUnicode) == Ver(2)));
+            Assert.True(Game.FramesUntil(() => File.ReadAllText(dir + "/version.manifest", Encoding.BigEndianUnicode) == Ver(2)));
             Assert.Equal(bundle, File.ReadAllBytes(dir + "/1.0.0.2/ui.unity3d"));
             Assert.Contains("ui.unity3d", File.ReadAllText(dir + "/PatchName.txt", Encoding.BigEndianUnicode));
 
             Launch(url);
             AppFacade.Instance.SendCommand("HotUpdate");
-            Assert.True(RunUntil(() => asked("/version.manifest") == 2));
+            Assert.True(Game.FramesUntil(() => asked("/version.manifest") == 2));
             Player.Run(10);
             Assert.Equal(1, asked("/PatchName.txt"));
             Assert.Equal(1, asked("/ui.unity3d"));
@@ -115,7 +108,7 @@ public class HotUpdateTests
         Launch("http://127.0.0.1:" + FreePort() + "/");
         bool ended = false;
         Game.Root.GetComponent<Patching>().StartPatching(() => ended = true);
-        Assert.True(RunUntil(() => ended));
+        Assert.True(Game.FramesUntil(() => ended));
         Assert.False(File.Exists(dir + "/version.manifest"));
         Launch(string.Empty);
     }
@@ -138,7 +131,7 @@ public class HotUpdateTests
         using (Serve((p, b) => Encoding.UTF8.GetBytes("<li itemprop=\"softwareVersion\" class=\"info-item-content\">1.3</li>"), out url))
         {
             GameObject go = CheckVersion(url);
-            Assert.True(RunUntil(() => PlayerPrefs.GetInt("update") == 1));
+            Assert.True(Game.FramesUntil(() => PlayerPrefs.GetInt("update") == 1));
             go.GetComponent<VersionPop>().click();
             Assert.Equal(0, Player.Run(5));
             UnityEngine.Object.DestroyImmediate(go);
@@ -150,7 +143,7 @@ public class HotUpdateTests
     {
         PlayerPrefs.SetInt("update", 1);
         GameObject go = CheckVersion("http://127.0.0.1:" + FreePort() + "/");
-        Assert.True(RunUntil(() => Game.Logged("WebException")));
+        Assert.True(Game.FramesUntil(() => Game.Logged("WebException")));
         Player.Frame();
         Assert.Equal(0, PlayerPrefs.GetInt("update"));
         UnityEngine.Object.DestroyImmediate(go);

@@ -38,9 +38,9 @@ public class NetworkTests
             string msg = "ping " + Guid.NewGuid();
             Net.Connect("ws://127.0.0.1:" + port + "/echo");
             Net.SendMessage(msg);
-            Assert.True(HotUpdateTests.RunUntil(() => Game.Logged("WebSocket message: " + msg)));
+            Assert.True(Game.FramesUntil(() => Game.Logged("WebSocket message: " + msg)));
             Net.Close(CloseStatusCode.Normal);
-            Assert.True(HotUpdateTests.RunUntil(() => Game.Logged("WebSocket closed: 1000")));
+            Assert.True(Game.FramesUntil(() => Game.Logged("WebSocket closed: 1000")));
         }
         finally
         {
@@ -57,7 +57,7 @@ public class NetworkTests
         {
             Net.DoPost(url, "hello", "not a function");
             Net.DoPost(url, "hello", st.GetFunction("OnPost"));
-            Assert.True(HotUpdateTests.RunUntil(() => (bool)st.GetFunction("Got").Call()[0]));
+            Assert.True(Game.FramesUntil(() => (bool)st.GetFunction("Got").Call()[0]));
         }
         object[] got = st.GetFunction("Got").Call();
         Assert.Equal("olleh", got[1]);
@@ -71,7 +71,7 @@ public class NetworkTests
         string dead = "127.0.0.1:" + HotUpdateTests.FreePort();
         Net.Connect("ws://" + dead + "/echo");
         Net.DoPost("http://" + dead + "/", "hello", st.GetFunction("OnPost"));
-        Assert.True(HotUpdateTests.RunUntil(() => (bool)st.GetFunction("Got").Call()[0] && Game.Logged("WebSocket closed: 1006")));
+        Assert.True(Game.FramesUntil(() => (bool)st.GetFunction("Got").Call()[0] && Game.Logged("WebSocket closed: 1006")));
         Assert.NotNull(st.GetFunction("Got").Call()[2]);
     }
 }

@@ -54,6 +54,7 @@ public class TableTests
     [Fact]
     public void LocalizationAnswersFromTheLanguageTableAndChangesLanguage()
     {
+        GameObject root = Game.Root;
         Localization loc = AppFacade.Instance.Localization;
         Assert.Equal("你好", loc.GetString("hello"));
         LocalizedText text = new GameObject("Label").AddComponent<LocalizedText>();
