@@ -61,11 +61,17 @@ static class Game
         return AppFacade.Instance.AddManager<LuaManager>();
     }
 
-    /// <summary>A bundle: a zip of (entry name, text) pairs.</summary>
+    /// <summary>A bundle file: a zip of (entry name, text) pairs.</summary>
     public static void Zip(string strFile, params string[] entries)
     {
         Directory.CreateDirectory(Path.GetDirectoryName(strFile));
-        using (ZipArchive zip = new ZipArchive(File.Create(strFile), ZipArchiveMode.Create))
+        File.WriteAllBytes(strFile, ZipBytes(entries));
+    }
+
+    public static byte[] ZipBytes(params string[] entries)
+    {
+        MemoryStream ms = new MemoryStream();
+        using (ZipArchive zip = new ZipArchive(ms, ZipArchiveMode.Create))
         {
             for (int i = 0; i < entries.Length; i += 2)
             {
@@ -75,6 +81,7 @@ static class Game
                 }
             }
         }
+        return ms.ToArray();
     }
 
     /// <summary>Runs frames until the condition holds, for some seconds at most; tells whether it holds.</summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -47,14 +46,6 @@ public class HotUpdateTests
         return http;
     }
 
-    static byte[] Zip(string entry, string text)
-    {
-        MemoryStream ms = new MemoryStream();
-        using (ZipArchive z = new ZipArchive(ms, ZipArchiveMode.Create))
-        using (StreamWriter w = new StreamWriter(z.CreateEntry(entry).Open())) { w.Write(text); }
-        return ms.ToArray();
-    }
-
     static string Ver(int v, string more = "")
     {
         return "{\"version\":" + v + ",\"productVersion\":\"1.0.0\",\"engineVersion\":\"5.6\"" + more + "}";
@@ -75,7 +66,7 @@ public class HotUpdateTests
         string dir = Application.persistentDataPath = Game.NewFolder(), url;
         File.WriteAllText(dir + "/version.manifest", Ver(1), Encoding.BigEndianUnicode);
         File.WriteAllText(dir + "/PatchName.txt", Ver(1, ",\"assets\":{}"), Encoding.BigEndianUnicode);
-        byte[] bundle = Zip("assets/ui/login.prefab", ".: RectTransform");
+        byte[] bundle = Game.ZipBytes("assets/ui/login.prefab", ".: RectTransform");
         string list = Ver(2, ",\"assets\":{\"ui.unity3d\":{\"md5\":\"m\",\"size\":" + bundle.Length + "}}");
         ConcurrentBag<string> hits = new ConcurrentBag<string>();
         Func<string, int> asked = p => hits.Count(h => h == p);
@@ -117,7 +108,7 @@ public class HotUpdateTests
     static GameObject CheckVersion(string url)
     {
         string f = Game.NewFolder() + "/check";
-        File.WriteAllBytes(f, Zip("check.prefab", ".: UpdateVersion, VersionPop"));
+        File.WriteAllBytes(f, Game.ZipBytes("check.prefab", ".: UpdateVersion, VersionPop"));
         GameObject t = AssetBundle.LoadFromFile(f).LoadAsset<GameObject>("check");
         typeof(UpdateVersion).GetField("m_strStoreURL", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(t.GetComponent<UpdateVersion>(), url);
         return UnityEngine.Object.Instantiate(t);

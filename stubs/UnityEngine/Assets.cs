@@ -19,11 +19,7 @@ namespace UnityEngine
         public string text { get { return new StreamReader(new MemoryStream(m_Bytes), Encoding.UTF8, true).ReadToEnd(); } }
     }
 
-    public class Texture : Object
-    {
-        public int width { get { return 1; } }
-        public int height { get { return 1; } }
-    }
+    public class Texture : Object { }
 
     public class Texture2D : Texture { }
 

@@ -50,7 +50,6 @@ namespace UnityEngine
         {
             float now = Now;
             Time.deltaTime = s_LastFrame < 0 ? 1f / 30f : now - s_LastFrame;
-            Time.time += Time.deltaTime;
             s_LastFrame = now;
             ++s_FrameCount;
             GL.FrameLines.Clear();
@@ -197,7 +196,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float time { get; internal set; }
     }
 
     public enum RuntimePlatform { WindowsEditor, WindowsPlayer, OSXPlayer, LinuxPlayer, Android, IPhonePlayer }

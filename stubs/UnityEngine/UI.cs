@@ -106,7 +106,6 @@ namespace UnityEngine.UI
         private readonly List<UIVertex> m_Vertices = new List<UIVertex>();
         private readonly List<int> m_Indices = new List<int>();
 
-        public int currentVertCount { get { return m_Vertices.Count; } }
         public void Clear() { m_Vertices.Clear(); m_Indices.Clear(); }
 
         /// <summary>Adds four corners and the two triangles of the quad.</summary>
