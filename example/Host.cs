@@ -6,7 +6,7 @@ using UnityEngine;
 /// <summary>
 /// The host's part that Unity's boot scene plays: Root (tag "Root", GameMain) holding UIRoot (tag
 /// "UIRoot") with UIAttach and HUDAttach; then frames run and the hierarchy is printed.
-/// Usage: Example.exe [frames] [resURL]
+/// Usage: Example.exe [frames] [resURL]; with resURL, HotUpdate is sent after the first frame.
 /// </summary>
 public static class Host
 {
@@ -28,6 +28,12 @@ public static class Host
         }
         Application.dataPath = FindAssets();
         Boot(strResURL);
+        if (!string.IsNullOrEmpty(strResURL))
+        {
+            // As the game's own script would, once the start has run.
+            frames -= Player.Run(1);
+            AppFacade.Instance.SendCommand("HotUpdate");
+        }
         Player.Run(frames);
         foreach (GameObject go in Player.RootObjects)
         {

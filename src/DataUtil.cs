@@ -31,8 +31,8 @@ public class DataUtil
 			// Default grey: every channel, including alpha, is 210/255.
 			kColor = Color.white * 210 / 255;
 		} else {
-			// Inputs are 0-255 per channel, e.g. "255 0 0" gives red 1.
-			kColor = new Color (float.Parse (strList [0]), float.Parse (strList [1]), float.Parse (strList [2]));
+			// Inputs are 0-255 per channel, e.g. "255 0 0" gives opaque red 1.
+			kColor = new Color (float.Parse (strList [0]), float.Parse (strList [1]), float.Parse (strList [2]), 255);
 			kColor /= 255;
 		}
 	}

@@ -45,8 +45,9 @@ public class Localization : Manager {
 			return;
 		}
 		m_strLanguage = strLanguage;
-		// m_bValid is left as is. A failed load leaves the table null, so GetString returns keys.
+		// A failed load leaves the table null, so GetString returns keys.
 		m_CSVTblData = m_kDataMgr.ReadCSVTable (m_strLocalization + m_strLanguage.ToLower()) as CSVTable;
+		m_bValid = m_CSVTblData != null;
 	}
 
 }

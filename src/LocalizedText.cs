@@ -4,7 +4,7 @@ using UnityEngine.UI;
 public class LocalizedText : Text
 {
     /// <summary>
-    /// A value is stored already looked up, and reading passes m_Text through the lookup again.
+    /// The key is stored, and reading gives its translation in the current language.
     /// </summary>
     public override string text
     {
@@ -14,7 +14,7 @@ public class LocalizedText : Text
         }
         set
         {
-            m_Text = AppFacade.Instance.Localization.GetString(value);
+            m_Text = value;
         }
     }
 }

@@ -41,7 +41,7 @@ public class SceneFadeTransition : SceneTransition
         m_kAsync.allowSceneActivation = false;
         while (m_kAsync.progress < 0.9f)
         {
-            toProgress = (int)m_kAsync.progress * 100;
+            toProgress = (int)(m_kAsync.progress * 100);
             while (displayProgress < toProgress)
             {
                 ++displayProgress;

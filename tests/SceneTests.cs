@@ -38,7 +38,15 @@ public class SceneTests
         }
         Transform bar = loading.Find("ProgressBar");
         Slider slider = null == bar ? null : bar.GetComponent<Slider>();
-        Game.FramesUntil(() => null == loading);
+        // Frames that run while the scene loads (below 0.9): the Fade window steps one a frame.
+        System.Reflection.FieldInfo async = typeof(SceneTransition).GetField("m_kAsync", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        int loadFrames = 0;
+        Game.FramesUntil(() =>
+        {
+            AsyncOperation op = null == loading ? null : async.GetValue(loading.GetComponent<SceneTransition>()) as AsyncOperation;
+            loadFrames += null != op && op.progress < 0.9f ? 1 : 0;
+            return null == loading;
+        });
 
         Assert.True(null == loading);
         Assert.True(null == left);
@@ -51,6 +59,10 @@ public class SceneTests
         if (strKind == "Loading")
         {
             Assert.Equal(1f, slider.value);
+        }
+        if (strKind == "Fade")
+        {
+            Assert.True(loadFrames > 10, loadFrames + " frames during the load");
         }
     }
 

@@ -46,6 +46,7 @@ public class TableTests
         DataUtil.GetColor("255 0 51", ' ', ref c);
         Assert.Equal(1f, c.r);
         Assert.Equal(0.2f, c.b, 3);
+        Assert.Equal(1f, c.a);
         DataUtil.GetColor("1 2", ' ', ref c);
         Assert.Equal(Color.white * 210 / 255, c);
         Assert.Throws<FormatException>(() => DataUtil.GetBoolean("yes"));
@@ -58,16 +59,23 @@ public class TableTests
         Localization loc = AppFacade.Instance.Localization;
         Assert.Equal("你好", loc.GetString("hello"));
         LocalizedText text = new GameObject("Label").AddComponent<LocalizedText>();
-        typeof(Text).GetField("m_Text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(text, "hello");
+        text.text = "hello";
         Assert.Equal("你好", text.text);
 
         string data = Game.UseData();
         Game.Write(data + "/Resources/Localizationen.csv", "ID,EN\nID,EN\nhello,hi\n");
         loc.ChangeLanguage("en");
         Assert.Equal("hi", loc.GetString("hello"));
+        Assert.Equal("hi", text.text);
         Assert.Null(loc.GetString("bye"));
         loc.ChangeLanguage("fr");
         Assert.Equal("hello", loc.GetString("hello"));
+        Game.Write(data + "/Resources/language.txt", "de");
+        Localization noStartTable = new GameObject("Localization").AddComponent<Localization>();
+        Assert.Equal("hello", noStartTable.GetString("hello"));
+        noStartTable.ChangeLanguage("en");
+        Assert.Equal("hi", noStartTable.GetString("hello"));
+        Object.DestroyImmediate(noStartTable.gameObject);
 
         Application.dataPath = Host.FindAssets();
         loc.ChangeLanguage("cn");
