@@ -43,7 +43,7 @@ public class SceneTests
         int loadFrames = 0;
         Game.FramesUntil(() =>
         {
-            AsyncOperation op = null == loading ? null : async.GetValue(loading.GetComponent<SceneTransition>()) as AsyncOperation;
+            AsyncOperation op = null == fade ? null : async.GetValue(fade) as AsyncOperation;
             loadFrames += null != op && op.progress < 0.9f ? 1 : 0;
             return null == loading;
         });
