@@ -45,18 +45,15 @@ public class Controller : IController
     }
 
     /// <summary>
-    /// Scratch list reused across calls to collect matching commands.
-    /// </summary>
-    List<ICommand> m_kExecuteViews = new List<ICommand>();
-    /// <summary>
     /// Passes the message to every command registered for its name.
     /// </summary>
     /// <param name="kMsg">The message to be dispatched.</param>
     public virtual void ExecuteCommand(IMessage kMsg)
     {
         // Matches are gathered under the lock and called after it is released. A handler can then
-        // register or remove commands without changing the map while it is being enumerated.
-        m_kExecuteViews.Clear();
+        // register or remove commands, or dispatch another message, without changing what this call
+        // goes through.
+        List<ICommand> kExecuteViews = new List<ICommand>();
         lock (m_kSyncRoot)
         {
             // Collect the commands registered for this message name
@@ -65,20 +62,20 @@ public class Controller : IController
                 // Cost grows with the number of commands times the length of their name lists.
                 if (item.Value.Contains(kMsg.Name))
                 {
-                    m_kExecuteViews.Add(item.Key);
+                    kExecuteViews.Add(item.Key);
                 }
             }
         }
 
-        if (m_kExecuteViews.Count > 0)
+        if (kExecuteViews.Count > 0)
         {
             // Handlers run in dictionary enumeration order, which Dictionary does not promise to
             // match registration order.
-            for (int i = 0; i < m_kExecuteViews.Count; ++i)
+            for (int i = 0; i < kExecuteViews.Count; ++i)
             {
-                m_kExecuteViews[i].OnMessage(kMsg);
+                kExecuteViews[i].OnMessage(kMsg);
             }
-            m_kExecuteViews.Clear();
+            kExecuteViews.Clear();
         }
     }
 

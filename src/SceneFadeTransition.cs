@@ -45,15 +45,18 @@ public class SceneFadeTransition : SceneTransition
             while (displayProgress < toProgress)
             {
                 ++displayProgress;
+                UIHelper.SetProgressValue(m_kProgressBar, displayProgress / 100f);
                 // Each step waits for the end of a frame, so the count rises by one per frame.
                 yield return new WaitForEndOfFrame();
             }
+            yield return null;
         }
 
         toProgress = 100;
         while (displayProgress < toProgress)
         {
             ++displayProgress;
+            UIHelper.SetProgressValue(m_kProgressBar, displayProgress / 100f);
             yield return new WaitForEndOfFrame();
         }
         m_kAsync.allowSceneActivation = true;

@@ -45,6 +45,7 @@ public class SceneTransitionLoading : SceneTransition
 
                 yield return null;
             }
+            yield return null;
         }
 
         // Tables load while the scene waits at 0.9, before activation.
@@ -80,7 +81,7 @@ public class SceneTransitionLoading : SceneTransition
         LuaFunction kLoadTableFunc = m_onLoadTables as LuaFunction;
         object[] kObj = kLoadTableFunc.Call(this);
 
-        if (null == kObj ||
+        if (null == kObj || kObj.Length < 2 ||
             false == kObj[0] is LuaTable ||
             false == kObj[1] is LuaFunction)
         {

@@ -45,8 +45,10 @@ public class SceneTransitionNoFade : SceneTransition
             while (mDisplayProgress < mToProgress)
             {
                 ++mDisplayProgress;
+                UIHelper.SetProgressValue(m_kProgressBar, mDisplayProgress / 100f);
                 yield return null;
             }
+            yield return null;
         }
 
         IEnumerator it = LoadTables();
@@ -59,6 +61,7 @@ public class SceneTransitionNoFade : SceneTransition
         while (mDisplayProgress < mToProgress)
         {
             ++mDisplayProgress;
+            UIHelper.SetProgressValue(m_kProgressBar, mDisplayProgress / 100f);
             yield return null;
         }
         m_kAsync.allowSceneActivation = true;

@@ -42,13 +42,28 @@ public class MessageTests
         }
     }
 
+    class Relay : ICommand
+    {
+        public void OnMessage(IMessage kMsg) { AppFacade.Instance.SendCommand("Relayed"); }
+    }
+
     [Fact]
-    public void HandlerMayRemoveItselfWhileDispatching()
+    public void HandlerMayRemoveItselfOrDispatchWhileDispatching()
     {
         SelfRemover r = new SelfRemover();
         AppFacade.Instance.Controller.RegisterCommands(r, new[] { "Once" });
         AppFacade.Instance.SendCommand("Once");
         AppFacade.Instance.SendCommand("Once");
         Assert.Equal(1, r.Count);
+
+        // The handler after the relay still gets the first message.
+        Recorder after = new Recorder();
+        Recorder relayed = new Recorder();
+        AppFacade.Instance.Controller.RegisterCommands(new Relay(), new[] { "Chain" });
+        AppFacade.Instance.Controller.RegisterCommands(after, new[] { "Chain" });
+        AppFacade.Instance.Controller.RegisterCommands(relayed, new[] { "Relayed" });
+        AppFacade.Instance.SendCommand("Chain");
+        Assert.Equal(new[] { "Chain" }, after.Got.ConvertAll(m => m.Name));
+        Assert.Single(relayed.Got);
     }
 }

@@ -36,18 +36,21 @@ public class SceneTests
         {
             fade.FadeOutDuration = 0.1f;
         }
-        Transform bar = loading.Find("ProgressBar");
+        Transform bar = new[] { "ProgressBar", "Background/ProgressBar", "background/ProgressBar" }.Select(loading.Find).FirstOrDefault(t => null != t);
         Slider slider = null == bar ? null : bar.GetComponent<Slider>();
         // Frames that run while the scene loads (below 0.9): the Fade window steps one a frame.
         System.Reflection.FieldInfo async = typeof(SceneTransition).GetField("m_kAsync", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
         int loadFrames = 0;
-        Game.FramesUntil(() =>
+        // The load's progress moves between frames only, so a window that waits for it without
+        // yielding never ends its frame.
+        bool framesEnd = System.Threading.Tasks.Task.Run(() => Game.FramesUntil(() =>
         {
             AsyncOperation op = null == fade ? null : async.GetValue(fade) as AsyncOperation;
             loadFrames += null != op && op.progress < 0.9f ? 1 : 0;
             return null == loading;
-        });
+        })).Wait(20000);
 
+        Assert.True(framesEnd, "a frame never ended");
         Assert.True(null == loading);
         Assert.True(null == left);
         Assert.True(null == wnd);
@@ -56,7 +59,7 @@ public class SceneTests
         Assert.Equal(1.0, counts[0]);
         Assert.Equal(1.0, counts[1]);
         Assert.Equal(strKind == "Loading" ? "items=ID;" : "", counts[2]);
-        if (strKind == "Loading")
+        if (strKind != "Immediate")
         {
             Assert.Equal(1f, slider.value);
         }

@@ -18,7 +18,8 @@ namespace UnityEngine
         private static readonly List<Coroutine> s_Routines = new List<Coroutine>();
         private static readonly Dictionary<string, MethodInfo> s_Methods = new Dictionary<string, MethodInfo>();
         private static readonly Stopwatch s_Clock = Stopwatch.StartNew();
-        private static float s_LastFrame = -1;
+        /// <summary>When the current frame started: what the engine's async progress is sampled at.</summary>
+        internal static float s_LastFrame = -1;
         internal static int s_FrameCount;
         internal static bool s_Quit;
 

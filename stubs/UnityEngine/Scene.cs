@@ -6,7 +6,7 @@ namespace UnityEngine.SceneManagement
 {
     public static class SceneManager
     {
-        /// <summary>Real seconds an async load takes to reach 0.9.</summary>
+        /// <summary>Real seconds an async load takes to reach 0.9; progress moves between frames only.</summary>
         private const float LoadSeconds = 0.5f;
         private static readonly List<SceneLoad> s_Loads = new List<SceneLoad>();
 
@@ -21,7 +21,7 @@ namespace UnityEngine.SceneManagement
 
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
-            SceneLoad load = new SceneLoad(sceneName, Player.Now);
+            SceneLoad load = new SceneLoad(sceneName, Player.s_LastFrame);
             s_Loads.Add(load);
             return load;
         }
@@ -50,7 +50,7 @@ namespace UnityEngine.SceneManagement
             public override bool isDone { get { return m_Done; } }
             public override float progress
             {
-                get { return m_Done ? 1f : Mathf.Min(0.9f, 0.9f * (Player.Now - m_Start) / LoadSeconds); }
+                get { return m_Done ? 1f : Mathf.Min(0.9f, 0.9f * (Player.s_LastFrame - m_Start) / LoadSeconds); }
             }
         }
     }
