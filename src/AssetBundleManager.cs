@@ -4,7 +4,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Loads asset bundles from AppConst.AssetBundleDir together with their manifest dependencies. Each
-/// bundle is cached by full path through a weak reference.
+/// bundle is cached by full path and held, since a bundle that stays loaded cannot be loaded again;
+/// one that was unloaded is loaded anew.
 /// </summary>
 public class AssetBundleManager : Manager {
 
@@ -15,15 +16,15 @@ public class AssetBundleManager : Manager {
 	/// <summary>
 	/// Keys are lowercased full paths, so requests that differ only in letter case share one entry.
 	/// </summary>
-	private Dictionary<string, System.WeakReference> m_kWeakRefList = new Dictionary<string, System.WeakReference>();
+	private Dictionary<string, AssetBundle> m_kBundleList = new Dictionary<string, AssetBundle>();
 
 	public IEnumerator LoadAllAsync(string strResName, OnAsyncCallback kCallback) {
 		string strFullPath = GetAssetbundleFullName (strResName);
 
 		yield return null;
 		AssetBundle kABObj = null;
-		if (m_kWeakRefList.ContainsKey (strFullPath)) {
-			kABObj = m_kWeakRefList [strFullPath].Target as AssetBundle;
+		if (m_kBundleList.ContainsKey (strFullPath) && null != m_kBundleList [strFullPath]) {
+			kABObj = m_kBundleList [strFullPath];
 		} else {
 			bool bExists = PathUtils.IsFileExists (strFullPath);
 			if (!bExists) {
@@ -34,7 +35,7 @@ public class AssetBundleManager : Manager {
 			yield return kRequest;
 			if (null != kRequest.assetBundle) {
 				kABObj = kRequest.assetBundle;
-				m_kWeakRefList [strFullPath] = new System.WeakReference (kABObj);
+				m_kBundleList [strFullPath] = kABObj;
 				// The bundle is registered before its dependencies load, so a dependency that
 				// leads back to this name hits the cache instead of recursing.
 				IEnumerator iter = LoadDependenciesASync (strResName);
@@ -62,8 +63,8 @@ public class AssetBundleManager : Manager {
 		yield return null;
 
 		AssetBundle kABObj = null;
-		if (m_kWeakRefList.ContainsKey (strFullPath)) {
-			kABObj = m_kWeakRefList [strFullPath].Target as AssetBundle;
+		if (m_kBundleList.ContainsKey (strFullPath) && null != m_kBundleList [strFullPath]) {
+			kABObj = m_kBundleList [strFullPath];
 		} else {
 			bool bExists = PathUtils.IsFileExists (strFullPath);
 			if (!bExists) {
@@ -76,12 +77,18 @@ public class AssetBundleManager : Manager {
 					// invoked.
 					yield break;
 				}
+				// The folder's bundle is cached and finds its dependencies under its own name.
+				IEnumerator iterDir = LoadAsync (strFullPath.Substring (AppConst.AssetBundleDir.Length + 1), kCallback);
+				while (iterDir.MoveNext()) {
+					yield return iterDir.Current;
+				}
+				yield break;
 			}
 			AssetBundleCreateRequest kRequest = AssetBundle.LoadFromFileAsync (strFullPath);
 			yield return kRequest;
 			if (null != kRequest.assetBundle) {
 				kABObj = kRequest.assetBundle;
-				m_kWeakRefList [strFullPath] = new System.WeakReference (kABObj);
+				m_kBundleList [strFullPath] = kABObj;
 				IEnumerator iter = LoadDependenciesASync (strResName);
 				while (iter.MoveNext()) {
 					yield return iter.Current;
@@ -100,8 +107,8 @@ public class AssetBundleManager : Manager {
 	public AssetBundle LoadSync(string strResName) {
 		string strFullPath = GetAssetbundleFullName ( strResName);
 		AssetBundle kABObj = null;
-		if (m_kWeakRefList.ContainsKey (strFullPath)) {
-			kABObj = m_kWeakRefList [strFullPath].Target as AssetBundle;
+		if (m_kBundleList.ContainsKey (strFullPath) && null != m_kBundleList [strFullPath]) {
+			kABObj = m_kBundleList [strFullPath];
 		} else {
 			bool bExists = PathUtils.IsFileExists ( strFullPath);
 			if (!bExists) {
@@ -110,10 +117,11 @@ public class AssetBundleManager : Manager {
 				if (!bExists) {
 					return kABObj;
 				}
+				return LoadSync (strFullPath.Substring (AppConst.AssetBundleDir.Length + 1));
 			}
 			kABObj = AssetBundle.LoadFromFile (strFullPath);
 			if (null != kABObj ) {
-				m_kWeakRefList [strFullPath] = new System.WeakReference (kABObj);
+				m_kBundleList [strFullPath] = kABObj;
 				LoadDependenciesSync ( strResName);
 			}
 		}

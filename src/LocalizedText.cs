@@ -14,7 +14,7 @@ public class LocalizedText : Text
         }
         set
         {
-            m_Text = value;
+            base.text = value;
         }
     }
 }

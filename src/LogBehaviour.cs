@@ -25,6 +25,7 @@ public class LogBehaviour : Manager
     void Awake()
     {
         m_kGUIStyle.fontSize = 20;
+        m_kGUIStyle.richText = true;
     }
 
     /// <summary>

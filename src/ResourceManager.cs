@@ -265,7 +265,7 @@ public class ResourceManager : Manager
         Sprite kRetObj = Load(strPath, strFileName, ResType.ResType_Sprite) as Sprite;
         if (null == kRetObj)
         {
-            kRetObj = Load(strPath, strFileName, ResType.ResType_Sprite) as Sprite;
+            kRetObj = Load(strPath, strDefName, ResType.ResType_Sprite) as Sprite;
 
             if (null == kRetObj)
             {

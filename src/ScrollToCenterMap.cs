@@ -68,7 +68,7 @@ public class ScrollToCenterMap : MonoBehaviour, IEndDragHandler, IDragHandler, I
         if(move)
         {
             var p = _content.localPosition;
-            p.x = Mathf.Lerp(_content.localPosition.x, _childrenPos[_curCenterChildIndex], 5 * Time.deltaTime);
+            p.x = Mathf.Lerp(_content.localPosition.x, _childrenPos[_curCenterChildIndex], MoveToCenterSpeed * Time.deltaTime);
 
             _content.localPosition = p;
             if(Math.Abs(_content.localPosition.x - _childrenPos[_curCenterChildIndex]) < 0.05f)

@@ -130,7 +130,7 @@ public class JsonTable : Table
 				if (valueItem.IsArray) {
 					string strValue = string.Empty;
 					for (int i = 0; i < valueItem.Count; i++) {
-						string subValue = valueItem [i].ToString ();
+						string subValue = null == valueItem [i] ? null : valueItem [i].ToString ();
 						if (string.IsNullOrEmpty (subValue)) {
 							strValue += "null";
 						} else {

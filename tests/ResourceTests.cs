@@ -14,12 +14,21 @@ public class ResourceTests
         string sa = Application.streamingAssetsPath;
         Game.Zip(sa + "/ui/login.unity3d", "assets/ui/login.prefab", ".: RectTransform");
         Game.Zip(sa + "/common.unity3d", "assets/common/font.txt", "f");
-        Game.Zip(sa + "/StreamingAssets", "AssetBundleManifest", "ui/login.unity3d: common.unity3d\n");
+        Game.Zip(sa + "/hud.unity3d", "assets/hud/panel.prefab", "", "assets/hud/bar.prefab", "");
+        Game.Zip(sa + "/font.unity3d", "assets/font/a.txt", "a");
+        Game.Zip(sa + "/StreamingAssets", "AssetBundleManifest", "ui/login.unity3d: common.unity3d\nhud.unity3d: font.unity3d\n");
 
         GameObject login = Res.Load("ui/login") as GameObject;
         Assert.Equal("login", login.name);
+        // A folder's bundle: loaded again after Load unloads it, cached and given its dependencies
+        // under its own name.
+        Assert.Equal("panel", Res.Load("hud/panel").name);
+        Assert.Equal("bar", Res.Load("hud/bar").name);
+        Assert.Same(AppFacade.Instance.ABMgr.LoadSync("hud/panel"), AppFacade.Instance.ABMgr.LoadSync("hud/bar"));
         File.Delete(sa + "/common.unity3d");
+        File.Delete(sa + "/font.unity3d");
         Assert.NotNull(AppFacade.Instance.ABMgr.LoadSync("common"));
+        Assert.NotNull(AppFacade.Instance.ABMgr.LoadSync("font"));
     }
 
     [Fact]

@@ -288,8 +288,8 @@ namespace UnityEngine
             return new AssetBundleRequest { allAssets = all, asset = all.FirstOrDefault() };
         }
 
-        /// <summary>Frees nothing here: the bundle's entries stay readable.</summary>
-        public void Unload(bool unloadAllLoadedObjects) { }
+        /// <summary>The bundle is gone (null) from then on; assets loaded from it stay.</summary>
+        public void Unload(bool unloadAllLoadedObjects) { s_Loaded.Remove(this); m_Destroyed = true; }
 
         private Object Load(KeyValuePair<string, byte[]> entry, Type type)
         {

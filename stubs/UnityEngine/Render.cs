@@ -55,6 +55,7 @@ namespace UnityEngine
     public class GUIStyle
     {
         public int fontSize;
+        public bool richText;
     }
 
     public static class GUILayout
