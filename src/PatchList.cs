@@ -18,11 +18,11 @@ public class PatchList
 
     public void InitFromFile(string strFileName)
     {
+        m_strFileName = strFileName;
         if (!File.Exists(strFileName))
         {
             return;
         }
-        m_strFileName = strFileName;
 
         StreamReader reader = new StreamReader(strFileName, Encoding.BigEndianUnicode);
         string strFileContent = reader.ReadToEnd();
@@ -95,12 +95,16 @@ public class PatchList
     public void Update(string key, PatchData value)
     {
         m_PatchDataList[key] = value;
+        if (null == m_Version)
+        {
+            m_Version = value.Version;
+        }
         Save();
     }
 
 	public void Save()
 	{
-        if(!File.Exists(m_strFileName))
+        if(string.IsNullOrEmpty(m_strFileName))
         {
             return;
         }

@@ -59,7 +59,7 @@ public class PatchVersion
 
     public int Compare(PatchVersion other)
     {
-        int iRet = m_ProductVersion.CompareTo(other.ProductVersion);
+        int iRet = new System.Version(m_ProductVersion).CompareTo(new System.Version(other.ProductVersion));
         if (iRet != 0)
         {
             return iRet;

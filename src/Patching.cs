@@ -17,6 +17,8 @@ public class Patching : MonoBehaviour
 
     PatchList m_kLatest = new PatchList();
 
+    bool m_bPatchFilesDone = false;
+
     void Awake()
     {
         if (File.Exists(FileRootPath + VerFileName))
@@ -48,6 +50,7 @@ public class Patching : MonoBehaviour
             if (string.IsNullOrEmpty(kDownload.error))
             {
                 m_ServerVersion = new PatchVersion(kDownload.text);
+                kDownload.Dispose();
 
                 break;
             }
@@ -78,7 +81,11 @@ public class Patching : MonoBehaviour
                 yield return iter.Current;
             }
             
-            UpdateVersionFile();
+            // The version is saved only once the patch list and all its files are in.
+            if (m_bPatchFilesDone)
+            {
+                UpdateVersionFile();
+            }
             
             yield return null;
         }
@@ -94,6 +101,7 @@ public class Patching : MonoBehaviour
     IEnumerator DownloadPatchFiles()
     {
         // step 1
+        m_bPatchFilesDone = false;
         m_kLocal.InitFromFile(FileRootPath + PatchName);
         
         while (true)
@@ -128,6 +136,7 @@ public class Patching : MonoBehaviour
                 yield return iter.Current;
             }
         }
+        m_bPatchFilesDone = 0 == kUpdateList.Count;
         
         yield return null;
     }
@@ -185,8 +194,10 @@ public class Patching : MonoBehaviour
             }
             else 
             {
+                // The rest waits for the next launch, which asks for the files again.
                 kDownload.Dispose();
                 kDownload = null;
+                yield break;
             }
         }
     }

@@ -10,10 +10,11 @@ using UnityEngine.UI;
 
 public class UpdateVersion : MonoBehaviour
 {
-    private char currentVersion01;
-    private char currentVersion02;
-    private char oldVersion01;
-    private char oldVersion02;
+    // 01 holds the major version alone, 02 the whole version.
+    private Version currentVersion01;
+    private Version currentVersion02;
+    private Version oldVersion01;
+    private Version oldVersion02;
 
 
     private Thread athread;
@@ -44,8 +45,8 @@ public class UpdateVersion : MonoBehaviour
     {
         PlayerPrefs.SetInt("update", 0);
         string appVersion = Application.version;
-        oldVersion02 = appVersion[appVersion.Length - 1];
-        oldVersion01 = appVersion[0];
+        oldVersion02 = new Version(appVersion);
+        oldVersion01 = new Version(oldVersion02.Major, 0);
         Debug.Log("oldVersion01 " + oldVersion01);
         Debug.Log("oldVersion02 " + oldVersion02);
     }
@@ -109,16 +110,16 @@ public class UpdateVersion : MonoBehaviour
                                               //regex表达式
             foreach (Match match in Regex.Matches(resstr, pattern))
             {
-                s = match.Value;
+                s = match.Groups[1].Value;
             }
             Debug.Log(s);
-            currentVersion02 = s[s.Length-1];
-            currentVersion01 = s[s.Length - 3];
+            currentVersion02 = new Version(s);
+            currentVersion01 = new Version(currentVersion02.Major, 0);
             Debug.Log("currentVersion01 " + currentVersion01);
             Debug.Log("currentVersion02 " + currentVersion02);
             connected = true;
         }
-        catch (WebException e)
+        catch (Exception e)
         {
             Debug.Log(e.ToString());
             connected = false;
@@ -148,7 +149,7 @@ SslPolicyErrors sslPolicyErrors)
                 chain.ChainPolicy.RevocationFlag = X509RevocationFlag.EntireChain;
                 chain.ChainPolicy.RevocationMode = X509RevocationMode.Online;
                 chain.ChainPolicy.UrlRetrievalTimeout = new TimeSpan(0, 1, 0);
-                chain.ChainPolicy.VerificationFlags = X509VerificationFlags.AllFlags;
+                chain.ChainPolicy.VerificationFlags = X509VerificationFlags.NoFlag;
                 bool chainIsValid = chain.Build((X509Certificate2)certificate);
                 if (!chainIsValid)
                 {

@@ -46,9 +46,9 @@ public class HotUpdateTests
         return http;
     }
 
-    static string Ver(int v, string more = "")
+    static string Ver(int v, string more = "", string product = "1.0.0")
     {
-        return "{\"version\":" + v + ",\"productVersion\":\"1.0.0\",\"engineVersion\":\"5.6\"" + more + "}";
+        return "{\"version\":" + v + ",\"productVersion\":\"" + product + "\",\"engineVersion\":\"5.6\"" + more + "}";
     }
 
     /// <summary>A new Patching on Root with ResURL = url, as at a launch.</summary>
@@ -63,9 +63,8 @@ public class HotUpdateTests
     [Fact]
     public void HotUpdateDownloadsANewerPatchThenFindsItUpToDate()
     {
+        // A first launch: no version file and no patch list yet.
         string dir = Application.persistentDataPath = Game.NewFolder(), url;
-        File.WriteAllText(dir + "/version.manifest", Ver(1), Encoding.BigEndianUnicode);
-        File.WriteAllText(dir + "/PatchName.txt", Ver(1, ",\"assets\":{}"), Encoding.BigEndianUnicode);
         byte[] bundle = Game.ZipBytes("assets/ui/login.prefab", ".: RectTransform");
         string list = Ver(2, ",\"assets\":{\"ui.unity3d\":{\"md5\":\"m\",\"size\":" + bundle.Length + "}}");
         ConcurrentBag<string> hits = new ConcurrentBag<string>();
@@ -78,7 +77,7 @@ public class HotUpdateTests
         {
             Launch(url);
             AppFacade.Instance.SendCommand("HotUpdate");
-            Assert.True(Game.FramesUntil(() => File.ReadAllText(dir + "/version.manifest", Encoding.BigEndianUnicode) == Ver(2)));
+            Assert.True(Game.FramesUntil(() => File.Exists(dir + "/version.manifest") && File.ReadAllText(dir + "/version.manifest", Encoding.BigEndianUnicode) == Ver(2)));
             Assert.Equal(bundle, File.ReadAllBytes(dir + "/1.0.0.2/ui.unity3d"));
             Assert.Contains("ui.unity3d", File.ReadAllText(dir + "/PatchName.txt", Encoding.BigEndianUnicode));
 
@@ -88,6 +87,35 @@ public class HotUpdateTests
             Player.Run(10);
             Assert.Equal(1, asked("/PatchName.txt"));
             Assert.Equal(1, asked("/ui.unity3d"));
+        }
+        Launch(string.Empty);
+    }
+
+    [Fact]
+    public void PatchingThatFailsEndsWithoutSavingTheServerVersion()
+    {
+        string dir = Application.persistentDataPath = Game.NewFolder(), url;
+        File.WriteAllText(dir + "/version.manifest", Ver(1, "", "1.9.0"), Encoding.BigEndianUnicode);
+        string list = null;
+        ConcurrentBag<string> hits = new ConcurrentBag<string>();
+        using (Serve((p, b) =>
+        {
+            hits.Add(p);
+            return p == "/version.manifest" ? Encoding.UTF8.GetBytes(Ver(1, "", "1.10.0")) : p == "/PatchName.txt" && null != list ? Encoding.UTF8.GetBytes(list) : null;
+        }, out url))
+        {
+            // First the patch list is missing, then a file in it.
+            foreach (string next in new[] { null, Ver(1, ",\"assets\":{\"gone.unity3d\":{\"md5\":\"m\",\"size\":1}}", "1.10.0") })
+            {
+                list = next;
+                Launch(url);
+                bool ended = false;
+                Game.Root.GetComponent<Patching>().StartPatching(() => ended = true);
+                Assert.True(Game.FramesUntil(() => ended));
+                Assert.Equal(Ver(1, "", "1.9.0"), File.ReadAllText(dir + "/version.manifest", Encoding.BigEndianUnicode));
+            }
+            Assert.Equal(2, hits.Count(h => h == "/PatchName.txt"));
+            Assert.Equal(1, hits.Count(h => h == "/gone.unity3d"));
         }
         Launch(string.Empty);
     }
@@ -107,6 +135,7 @@ public class HotUpdateTests
     /// <summary>UpdateVersion from a prefab whose store page is url.</summary>
     static GameObject CheckVersion(string url)
     {
+        GameObject root = Game.Root;
         string f = Game.NewFolder() + "/check";
         File.WriteAllBytes(f, Game.ZipBytes("check.prefab", ".: UpdateVersion, VersionPop"));
         GameObject t = AssetBundle.LoadFromFile(f).LoadAsset<GameObject>("check");
@@ -118,8 +147,8 @@ public class HotUpdateTests
     public void NewerStorePageSetsUpdateAndThePopQuits()
     {
         string url;
-        Application.version = "1.2";
-        using (Serve((p, b) => Encoding.UTF8.GetBytes("<li itemprop=\"softwareVersion\" class=\"info-item-content\">1.3</li>"), out url))
+        Application.version = "1.9";
+        using (Serve((p, b) => Encoding.UTF8.GetBytes("<li itemprop=\"softwareVersion\" class=\"info-item-content\">1.10</li>"), out url))
         {
             GameObject go = CheckVersion(url);
             Assert.True(Game.FramesUntil(() => PlayerPrefs.GetInt("update") == 1));
@@ -129,14 +158,22 @@ public class HotUpdateTests
         }
     }
 
+    /// <summary>A self-signed certificate for localhost.</summary>
+    const string SelfSigned = "MIICBjCCAW+gAwIBAgIUBY8QujiF+m2EAVZkOTJXZMDF5IkwDQYJKoZIhvcNAQELBQAwFDESMBAGA1UEAwwJbG9jYWxob3N0MCAXDTI2MTIxODE0MTcxMloYDzIxMjYxMTI0MTQxNzEyWjAUMRIwEAYDVQQDDAlsb2NhbGhvc3QwgZ8wDQYJKoZIhvcNAQEBBQADgY0AMIGJAoGBANgic51qH2OAMiikvQdlwGMGdlAagny58I1sGZOw/Yq8k6R8dSvC1s6/aGSEkJzEJcHnFkXcNy6KRrVf3yGUbz7Kgn0Br8vQl1F0UXxJVPdiCZmcAljK4tfacLuy0P23RbwgIHGIqFrg1vb3m3N3DZNQ95+F/ZdHY5nNdNrMIeYBAgMBAAGjUzBRMB0GA1UdDgQWBBRcJT7Q1MWBV9YxcrLWUXbV6A1AmTAfBgNVHSMEGDAWgBRcJT7Q1MWBV9YxcrLWUXbV6A1AmTAPBgNVHRMBAf8EBTADAQH/MA0GCSqGSIb3DQEBCwUAA4GBADLqWZqL0+GoM7prB3aSKj2htu2gAYbUYldfFGC+mqjkVmd7OQZA1BIXE4UcdqwhqIpZ1HBRiW3gV47IJcNmE5lFW+ZQX5KAOEOp4sXN56WQVp8DyNUCPuol16B/OWU+fwGkKQpAHqpB5kBiXlQclUqHWvCtP7TuDWQ+8a1P+Inl";
+
     [Fact]
-    public void UnreachableStorePageLeavesUpdateAtZero()
+    public void UnreachableStorePageLeavesUpdateAtZeroAndAnUntrustedCertificateIsRefused()
     {
         PlayerPrefs.SetInt("update", 1);
         GameObject go = CheckVersion("http://127.0.0.1:" + FreePort() + "/");
         Assert.True(Game.FramesUntil(() => Game.Logged("WebException")));
         Player.Frame();
         Assert.Equal(0, PlayerPrefs.GetInt("update"));
+
+        var cert = new System.Security.Cryptography.X509Certificates.X509Certificate2(Convert.FromBase64String(SelfSigned));
+        var chain = new System.Security.Cryptography.X509Certificates.X509Chain();
+        Assert.False(chain.Build(cert));
+        Assert.False(go.GetComponent<UpdateVersion>().MyRemoteCertificateValidationCallback(null, cert, chain, System.Net.Security.SslPolicyErrors.RemoteCertificateChainErrors));
         UnityEngine.Object.DestroyImmediate(go);
     }
 }
