@@ -43,14 +43,15 @@ public class SceneTests
         int loadFrames = 0;
         // The load's progress moves between frames only, so a window that waits for it without
         // yielding never ends its frame.
-        bool framesEnd = System.Threading.Tasks.Task.Run(() => Game.FramesUntil(() =>
+        System.Threading.Thread frames = new System.Threading.Thread(() => Game.FramesUntil(() =>
         {
             AsyncOperation op = null == fade ? null : async.GetValue(fade) as AsyncOperation;
             loadFrames += null != op && op.progress < 0.9f ? 1 : 0;
             return null == loading;
-        })).Wait(20000);
+        })) { IsBackground = true };
+        frames.Start();
 
-        Assert.True(framesEnd, "a frame never ended");
+        Assert.True(frames.Join(20000), "a frame never ended");
         Assert.True(null == loading);
         Assert.True(null == left);
         Assert.True(null == wnd);
