@@ -75,7 +75,6 @@ public class Controller : IController
             {
                 kExecuteViews[i].OnMessage(kMsg);
             }
-            kExecuteViews.Clear();
         }
     }
 
