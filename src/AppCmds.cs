@@ -94,7 +94,7 @@ public class AppCmds : ICommand
             AppFacade.Instance.AddManager<LuaManager>();
 
             // AppView registers its UI messages in its own Awake.
-            AppView kView = gameMgr.AddComponent<AppView>();
+            gameMgr.AddComponent<AppView>();
         }
     }
 

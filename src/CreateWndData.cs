@@ -71,7 +71,7 @@ public class CreateWndData
         }
 
         // The cached template is left untouched, so every call yields a separate instance.
-        obj = GameObject.Instantiate(obj) as GameObject;
+        obj = GameObject.Instantiate(obj);
 
         obj.transform.name = mWndName;
         RectTransform rect = obj.GetComponent<RectTransform>();

@@ -375,7 +375,7 @@ public class ResourceManager : Manager
     #region
     public AsyncOperation LoadLevel(string kSceneName)
     {
-        AssetBundle kSceneBundle = AppFacade.Instance.ABMgr.LoadSync("Scenes");
+        AppFacade.Instance.ABMgr.LoadSync("Scenes");
         SceneManager.LoadScene(kSceneName);
 
         return null;

@@ -100,7 +100,7 @@ public class SceneTransitionLoading : SceneTransition
                 TextAsset[] kTexts = mResMgr.LoadTables(kFileList[iFileIdx].ToString());
                 for(int i = 0; i < kTexts.Length; ++i)
                 {
-                    if (null != (LuaBaseRef)kLoadTblCallback)
+                    if (null != kLoadTblCallback)
                     {
                         kLoadTblCallback.Call(kTexts[i].name, kTexts[i].text);
                     }

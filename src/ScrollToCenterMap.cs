@@ -128,7 +128,7 @@ public class ScrollToCenterMap : MonoBehaviour, IEndDragHandler, IDragHandler, I
 
     private float FindClosestChildPos(float currentPos, out int curCenterChildIndex)
     {
-        float closest = (0);
+        float closest = 0;
         float distance = Mathf.Infinity;
         curCenterChildIndex = -1;
         for (int i = 0; i < _childrenPos.Count; i++)

@@ -49,7 +49,7 @@ public class TextSpacing : BaseMeshEffect
         }
         string[] lines = text.text.Split('\n');
         Vector3 pos;
-        float letterOffset = (spacing * (float)text.fontSize / 100.0f);
+        float letterOffset = (spacing * text.fontSize / 100.0f);
         float alignmentFactor = 0;
         int glyphIdx = 0;
         switch (text.alignment)

@@ -45,7 +45,7 @@ public class UIAnim : View
         {
             while (index < 4)
             {
-                var tween = goList[index].transform.DOLocalMove(new Vector3(0, goList[index].transform.localPosition.y, 0), 0.2f);
+                goList[index].transform.DOLocalMove(new Vector3(0, goList[index].transform.localPosition.y, 0), 0.2f);
                 index++;
                 yield return 0;
             }
@@ -58,7 +58,7 @@ public class UIAnim : View
         {
             while (_index > -1)
             {
-               var tween = goList[_index].transform.DOLocalMove(new Vector3(1000, goList[_index].transform.localPosition.y, 0), 0.8f);
+               goList[_index].transform.DOLocalMove(new Vector3(1000, goList[_index].transform.localPosition.y, 0), 0.8f);
 
                 for (int i = 0; i < goList[_index].transform.childCount; i++)
                 {
