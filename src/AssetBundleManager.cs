@@ -130,8 +130,8 @@ public class AssetBundleManager : Manager {
 
 	protected string GetAssetbundleFullName(string strResName) {
 		// A postfix found anywhere in the name counts, not only one at the end.
-		int kPosition = strResName.LastIndexOf(AppConst.ABPostfix);
-		if (kPosition == -1) {
+		int iPos = strResName.LastIndexOf(AppConst.ABPostfix);
+		if (iPos == -1) {
 			strResName += AppConst.ABPostfix;
 		}
 		string strFullName = AppConst.AssetBundleDir + "/" + strResName;
@@ -142,12 +142,12 @@ public class AssetBundleManager : Manager {
 
 	protected string GetAssetbundleFullNameDir(string strResName) {
 		strResName = strResName.Replace ("\\", "/");
-		int kPosition = strResName.LastIndexOf ("/");
-		if (kPosition != -1) {
-			strResName = strResName.Substring (0, kPosition);
+		int iPos = strResName.LastIndexOf ("/");
+		if (iPos != -1) {
+			strResName = strResName.Substring (0, iPos);
 		}
-		kPosition = strResName.LastIndexOf (AppConst.ABPostfix);
-		if (kPosition == -1) {
+		iPos = strResName.LastIndexOf (AppConst.ABPostfix);
+		if (iPos == -1) {
 			strResName += AppConst.ABPostfix;
 		}
 		string strFullName = AppConst.AssetBundleDir + "/" + strResName;
@@ -160,8 +160,8 @@ public class AssetBundleManager : Manager {
 		// manifest.
 		strResName = strResName.Replace( Application.dataPath + "/", string.Empty);
 		strResName = strResName.ToLower ();
-		int kPosition = strResName.LastIndexOf (AppConst.ABPostfix);
-		if (kPosition == -1) {
+		int iPos = strResName.LastIndexOf (AppConst.ABPostfix);
+		if (iPos == -1) {
 			strResName += AppConst.ABPostfix;
 		}
 		return strResName;

@@ -53,7 +53,7 @@ public class Controller : IController
         // Matches are gathered under the lock and called after it is released. A handler can then
         // register or remove commands, or dispatch another message, without changing what this call
         // goes through.
-        List<ICommand> kExecuteViews = new List<ICommand>();
+        List<ICommand> kExecuteCmds = new List<ICommand>();
         lock (m_kSyncRoot)
         {
             // Collect the commands registered for this message name
@@ -62,18 +62,18 @@ public class Controller : IController
                 // Cost grows with the number of commands times the length of their name lists.
                 if (item.Value.Contains(kMsg.Name))
                 {
-                    kExecuteViews.Add(item.Key);
+                    kExecuteCmds.Add(item.Key);
                 }
             }
         }
 
-        if (kExecuteViews.Count > 0)
+        if (kExecuteCmds.Count > 0)
         {
             // Handlers run in dictionary enumeration order, which Dictionary does not promise to
             // match registration order.
-            for (int i = 0; i < kExecuteViews.Count; ++i)
+            for (int i = 0; i < kExecuteCmds.Count; ++i)
             {
-                kExecuteViews[i].OnMessage(kMsg);
+                kExecuteCmds[i].OnMessage(kMsg);
             }
         }
     }

@@ -10,7 +10,7 @@ public class CreateWndData
     /// <summary>
     /// Receives the created object, which is null when no matching template was found.
     /// </summary>
-    public delegate void CallbackDelegate(object kOjb);
+    public delegate void CallbackDelegate(object kObj);
 
     /// <summary>
     /// Becomes the instantiated object's name, so it stays "unknonw" unless set.

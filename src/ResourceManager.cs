@@ -11,9 +11,9 @@ public class ResourceManager : Manager
     private Dictionary<string, WeakReference> m_kWeakRefList = new Dictionary<string, WeakReference>();
 
     #region
-    public void LoadLevelAsync(string kSceneName, OnLoadFinishedCb kCallback)
+    public void LoadLevelAsync(string strSceneName, OnLoadFinishedCb kCallback)
     {
-        StartCoroutine(DoLoadSceneAsync(kSceneName, kCallback));
+        StartCoroutine(DoLoadSceneAsync(strSceneName, kCallback));
     }
     #endregion
 
@@ -373,10 +373,10 @@ public class ResourceManager : Manager
     #endregion
 
     #region
-    public AsyncOperation LoadLevel(string kSceneName)
+    public AsyncOperation LoadLevel(string strSceneName)
     {
         AppFacade.Instance.ABMgr.LoadSync("Scenes");
-        SceneManager.LoadScene(kSceneName);
+        SceneManager.LoadScene(strSceneName);
 
         return null;
     }

@@ -8,8 +8,8 @@ public class UIAnim : View
 {
     Vector3 clickScale;
     List<GameObject> goList;
-    private int index;
-    private int _index;
+    private int appearIndex;
+    private int disappearIndex;
 
     void Awake()
     {
@@ -20,8 +20,8 @@ public class UIAnim : View
         };
         RegisterMessages(this, m_kMsgList);
 
-        _index = 3;
-        index = 0;
+        disappearIndex = 3;
+        appearIndex = 0;
         if(transform.name == "record(Clone)")
         {
             goList = new List<GameObject>();
@@ -43,10 +43,10 @@ public class UIAnim : View
     {
         if(transform.name=="record(Clone)")
         {
-            while (index < 4)
+            while (appearIndex < 4)
             {
-                goList[index].transform.DOLocalMove(new Vector3(0, goList[index].transform.localPosition.y, 0), 0.2f);
-                index++;
+                goList[appearIndex].transform.DOLocalMove(new Vector3(0, goList[appearIndex].transform.localPosition.y, 0), 0.2f);
+                appearIndex++;
                 yield return 0;
             }
         }
@@ -56,28 +56,28 @@ public class UIAnim : View
     {
         if(transform.name == "record(Clone)")
         {
-            while (_index > -1)
+            while (disappearIndex > -1)
             {
-               goList[_index].transform.DOLocalMove(new Vector3(1000, goList[_index].transform.localPosition.y, 0), 0.8f);
+               goList[disappearIndex].transform.DOLocalMove(new Vector3(1000, goList[disappearIndex].transform.localPosition.y, 0), 0.8f);
 
-                for (int i = 0; i < goList[_index].transform.childCount; i++)
+                for (int i = 0; i < goList[disappearIndex].transform.childCount; i++)
                 {
                     if(i == 0)
                     {
-                        for (int j = 0; j < goList[_index].transform.GetChild(0).childCount; j++)
+                        for (int j = 0; j < goList[disappearIndex].transform.GetChild(0).childCount; j++)
                         {
-                           goList[_index].transform.GetChild(0).GetChild(j).GetComponent<Image>().DOFade(0,0.4f);
+                           goList[disappearIndex].transform.GetChild(0).GetChild(j).GetComponent<Image>().DOFade(0,0.4f);
                         }
                     }
                     else
                     {
-                        goList[_index].transform.GetChild(i).GetComponent<Text>().DOFade(0, 0.4f);
+                        goList[disappearIndex].transform.GetChild(i).GetComponent<Text>().DOFade(0, 0.4f);
                     }
                 }
-                _index--;
+                disappearIndex--;
                 yield return new WaitForSeconds(0.1f);
             }
-            if(_index < 0)
+            if(disappearIndex < 0)
             {
                 if(this.gameObject != null)
                 {

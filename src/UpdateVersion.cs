@@ -21,7 +21,7 @@ public class UpdateVersion : MonoBehaviour
     private bool connected;
     private bool hasCompare;
     private float timer = 5;
-    private string s = string.Empty;
+    private string storeVersion = string.Empty;
     /// <summary>
     /// The store page that holds the released version.
     /// </summary>
@@ -110,10 +110,10 @@ public class UpdateVersion : MonoBehaviour
                                               //regex表达式
             foreach (Match match in Regex.Matches(resstr, pattern))
             {
-                s = match.Groups[1].Value;
+                storeVersion = match.Groups[1].Value;
             }
-            Debug.Log(s);
-            currentVersion02 = new Version(s);
+            Debug.Log(storeVersion);
+            currentVersion02 = new Version(storeVersion);
             currentVersion01 = new Version(currentVersion02.Major, 0);
             Debug.Log("currentVersion01 " + currentVersion01);
             Debug.Log("currentVersion02 " + currentVersion02);
